@@ -340,9 +340,9 @@ namespace ForgeForMe
             List<EquipmentElement> playerEquipmentList = GetPlayerEquipment();
             OverrideData overrideData = RaiseItemStat(SubModule.Config.EnhancementStatRange, SubModule.Config.EnhancementStatSumCap);
 
-            if (ProcessTransaction(playerEquipmentList[slot].ItemValue * SubModule.Config.EnhancementCostMultiplier))
+            if (CheckValidWeapon(playerEquipmentList[slot]))
             {
-                if (CheckValidWeapon(playerEquipmentList[slot]))
+                if (ProcessTransaction(playerEquipmentList[slot].ItemValue * SubModule.Config.EnhancementCostMultiplier))
                 {
                     try
                     {
