@@ -3,7 +3,6 @@
 // It is not the game.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using TaleWorlds.CampaignSystem;
 using TaleWorlds.CampaignSystem.GameMenus;
 using TaleWorlds.Core;
@@ -23,11 +22,15 @@ namespace Launcher
                 Console.WriteLine();
                 Console.WriteLine(GameMenu.Current.Text);
                 Console.WriteLine("Gold: " + Hero.MainHero.Gold);
-                Console.WriteLine("Inventory: " + string.Join(", ", PartyBase.MainParty.ItemRoster.Counts.Select(item => item.Key.Name + " x" + item.Value)));
+                Console.WriteLine("Inventory:");
+                foreach (KeyValuePair<ItemObject, int> item in PartyBase.MainParty.ItemRoster.Counts)
+                {
+                    Console.WriteLine("  " + Describe(item.Key) + " x" + item.Value);
+                }
                 for (int i = 0; i < 4; i++)
                 {
                     EquipmentElement slot = Hero.MainHero.BattleEquipment[i];
-                    Console.WriteLine("Battle slot " + (i + 1) + ": " + (slot.IsEmpty ? "(empty)" : slot.Item.Name.ToString()));
+                    Console.WriteLine("Battle slot " + (i + 1) + ": " + (slot.IsEmpty ? "(empty)" : Describe(slot.Item)));
                 }
                 List<GameMenuOption> options = GameMenu.Current.OfferedOptions;
                 for (int i = 0; i < options.Count; i++)
@@ -45,6 +48,13 @@ namespace Launcher
                     options[choice - 1].Choose();
                 }
             }
+        }
+
+        private static string Describe(ItemObject item)
+        {
+            WeaponComponentData weapon = item.PrimaryWeapon;
+            return item.Name + (weapon == null ? "" : " (swing damage " + weapon.SwingDamage + ", swing speed " + weapon.SwingSpeed + ", thrust damage "
+                + weapon.ThrustDamage + ", thrust speed " + weapon.ThrustSpeed + ", handling " + weapon.Handling + ")");
         }
 
         // A town with a culture and a smithy, the main hero with gold and four battle slots (two crafted weapons, a
