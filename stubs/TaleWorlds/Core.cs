@@ -74,7 +74,6 @@ namespace TaleWorlds.Core
         public void Init()
         {
             CurrentWeaponDesign = new WeaponDesign(_craftingTemplate, _craftingTemplate.StringId);
-            CraftedWeaponName = _craftingTemplate.StringId;
         }
 
         public void Randomize()
