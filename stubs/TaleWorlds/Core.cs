@@ -39,19 +39,17 @@ namespace TaleWorlds.Core
 
     public class InformationMessage
     {
-        public InformationMessage(string information) : this(information, new Color(1, 1, 1, 1))
-        {
-        }
-
-        public InformationMessage(string information, Color color)
+        public InformationMessage(string information)
         {
             Information = information;
-            Color = color;
+        }
+
+        // The console log shows no colours.
+        public InformationMessage(string information, Color color) : this(information)
+        {
         }
 
         internal string Information { get; }
-
-        internal Color Color { get; }
     }
 
     public class Crafting
