@@ -24,7 +24,7 @@ namespace ForgeForMe
         {
             try
             {
-                CampaignEvents.OnSessionLaunchedEvent.AddNonSerializedListener(this, new Action<CampaignGameStarter>(AddForgeMenu));
+                CampaignEvents.OnSessionLaunchedEvent.AddNonSerializedListener(this, AddForgeMenu);
             }
             catch (Exception e)
             {
@@ -402,7 +402,7 @@ namespace ForgeForMe
         }
         private bool IsEnhancedWeapon(WeaponDesign weaponDesign)
         {
-            if (weaponDesign.HashedCode.ToString().Contains("_forge_enhanced"))
+            if (weaponDesign.HashedCode.Contains("_forge_enhanced"))
             {
                 return true;
             }
@@ -421,9 +421,9 @@ namespace ForgeForMe
         }
         private WeaponDesign AddHashedCode(WeaponDesign weaponDesign, string str)
         {
-            if (!weaponDesign.HashedCode.ToString().Contains(str))
+            if (!weaponDesign.HashedCode.Contains(str))
             {
-                string newHashedCode = weaponDesign.HashedCode.ToString() + str;
+                string newHashedCode = weaponDesign.HashedCode + str;
                 FieldInfo field = (FieldInfo)GetInstanceField(weaponDesign, "_hashedCode");
                 field.SetValue(weaponDesign, newHashedCode);
             }
@@ -431,9 +431,9 @@ namespace ForgeForMe
         }
         private WeaponDesign ReduceHashedCode(WeaponDesign weaponDesign, string str)
         {
-            if (weaponDesign.HashedCode.ToString().Contains(str))
+            if (weaponDesign.HashedCode.Contains(str))
             {
-                string newHashedCode = weaponDesign.HashedCode.ToString().Replace(str, "");
+                string newHashedCode = weaponDesign.HashedCode.Replace(str, "");
                 FieldInfo field = (FieldInfo)GetInstanceField(weaponDesign, "_hashedCode");
                 field.SetValue(weaponDesign, newHashedCode);
             }
@@ -576,19 +576,17 @@ namespace ForgeForMe
         private void ForgeMiddleWeapon(string weaponStringId)
         {
             OverrideData overrideData = RaiseItemStat(SubModule.Config.ForgeMiddleStatRange, SubModule.Config.ForgeStatSumCap);
-            ;
             Crafting crafting = GetRandomCraftingTemplate(weaponStringId);
             ItemObject newItemObject = CreateItem(crafting, overrideData);
             PartyBase.MainParty.ItemRoster.AddToCounts(newItemObject, 1);
 
             TextObject text = new TextObject("{=forge_menu_forge_middle}You get an middle tier weapon {Weapon_Name}");
             text.SetTextVariable("Weapon_Name", newItemObject.Name.ToString());
-            InformationManager.DisplayMessage(new InformationMessage(text.ToString(), new TaleWorlds.Library.Color(0, 0.6f, 0.3f, 1)));
+            InformationManager.DisplayMessage(new InformationMessage(text.ToString(), new Color(0, 0.6f, 0.3f, 1)));
         }
         private void ForgeHighWeapon(string weaponStringId)
         {
             OverrideData overrideData = RaiseItemStat(SubModule.Config.ForgeHighStatRange, SubModule.Config.ForgeStatSumCap);
-            ;
             Crafting crafting = GetRandomCraftingTemplate(weaponStringId);
             ItemObject newItemObject = CreateItem(crafting, overrideData);
 
@@ -596,13 +594,12 @@ namespace ForgeForMe
 
             TextObject text = new TextObject("{=forge_menu_forge_high}You get an high tier weapon {Weapon_Name}");
             text.SetTextVariable("Weapon_Name", newItemObject.Name.ToString());
-            InformationManager.DisplayMessage(new InformationMessage(text.ToString(), new TaleWorlds.Library.Color(0, 0.7f, 0.5f, 1)));
+            InformationManager.DisplayMessage(new InformationMessage(text.ToString(), new Color(0, 0.7f, 0.5f, 1)));
         }
         private void ForgeMasterWeapon(string weaponStringId)
         {
 
             OverrideData overrideData = RaiseItemStat(SubModule.Config.ForgeMasterStatRange, SubModule.Config.ForgeStatSumCap);
-            ;
 
             Crafting crafting = GetRandomCraftingTemplate(weaponStringId);
             ItemObject newItemObject = CreateItem(crafting, overrideData);
@@ -611,7 +608,7 @@ namespace ForgeForMe
 
             TextObject text = new TextObject("{=forge_menu_forge_master}You get an master weapon {Weapon_Name}");
             text.SetTextVariable("Weapon_Name", newItemObject.Name.ToString());
-            InformationManager.DisplayMessage(new InformationMessage(text.ToString(), new TaleWorlds.Library.Color(0, 0.8f, 0.7f, 1)));
+            InformationManager.DisplayMessage(new InformationMessage(text.ToString(), new Color(0, 0.8f, 0.7f, 1)));
 
         }
 
@@ -646,7 +643,7 @@ namespace ForgeForMe
 
         private Crafting GetRandomCraftingTemplate(string weaponStringId)
         {
-            CraftingTemplate template = Enumerable.Where<CraftingTemplate>(CraftingTemplate.All, (CraftingTemplate x) => x.StringId == weaponStringId).GetRandomElement<CraftingTemplate>();
+            CraftingTemplate template = CraftingTemplate.All.Where(x => x.StringId == weaponStringId).GetRandomElement();
             Crafting crafting = new Crafting(template, CurrentSettlementCulture());
             crafting.Init();
             crafting.Randomize();
