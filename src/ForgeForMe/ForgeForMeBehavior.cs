@@ -312,8 +312,7 @@ namespace ForgeForMe
             string result = text + "\n";
 
             // sd
-            int math = 0;
-            math = Compare(newItem.PrimaryWeapon.SwingDamage, oldItem.PrimaryWeapon.SwingDamage);
+            int math = Compare(newItem.PrimaryWeapon.SwingDamage, oldItem.PrimaryWeapon.SwingDamage);
             text = new TextObject("{=forge_main_menu_enhance_menu_new_stat_sd}Swing Damage");
             result = result + text + ": " + math + "\n";
             // ss
@@ -368,8 +367,6 @@ namespace ForgeForMe
         {
 
             WeaponDesign design = e.Item.WeaponDesign;
-            ItemObject tmpItem = new ItemObject();
-
             // slot weapon
             RemoveDuplciatedEnhancedWeapon(design);
 
@@ -393,7 +390,7 @@ namespace ForgeForMe
             crafting.CraftedWeaponName = e.Item.Name.ToString();
             PropertyInfo property = (PropertyInfo)GetInstanceProperty(crafting, "CurrentWeaponDesign");
             property.SetValue(crafting, design);
-            tmpItem = CreateItem(crafting, overrideData);
+            ItemObject tmpItem = CreateItem(crafting, overrideData);
 
             MBTextManager.SetTextVariable("Player_Equipment_Enhanced", DisplayEnhancedData(e.Item, tmpItem));
 
@@ -717,10 +714,8 @@ namespace ForgeForMe
 
         private bool CheckGold(int amount)
         {
-            int holdingGold = Hero.MainHero.Gold;
-
             // check if player is holding more than amount
-            if (!(holdingGold < amount))
+            if (Hero.MainHero.Gold >= amount)
             {
                 return true;
             }
@@ -731,14 +726,12 @@ namespace ForgeForMe
 
         private void DeductGold(int amount)
         {
-            int holdingGold = Hero.MainHero.Gold;
-            Hero.MainHero.Gold = holdingGold - amount;
+            Hero.MainHero.Gold -= amount;
         }
 
         private void AddGold(int amount)
         {
-            int holdingGold = Hero.MainHero.Gold;
-            Hero.MainHero.Gold = holdingGold + amount;
+            Hero.MainHero.Gold += amount;
         }
 
         private CultureObject CurrentSettlementCulture()
@@ -778,25 +771,19 @@ namespace ForgeForMe
         private static object GetInstanceProperty<T>(T instance, string propertyName)
         {
             const BindingFlags bindFlags = BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance;
-            PropertyInfo property = typeof(T).GetProperty(propertyName, bindFlags);
-
-            return property;
+            return typeof(T).GetProperty(propertyName, bindFlags);
         }
 
         private static object GetInstanceField<T>(T instance, string fieldName)
         {
             const BindingFlags bindFlags = BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance;
-            FieldInfo field = typeof(T).GetField(fieldName, bindFlags);
-
-            return field;
+            return typeof(T).GetField(fieldName, bindFlags);
         }
 
         private int GetProbability()
         {
             Random random = new Random();
-            int point = random.Next(1, 100);
-
-            return point;
+            return random.Next(1, 100);
         }
 
         private int Compare(int v1, int v2)
