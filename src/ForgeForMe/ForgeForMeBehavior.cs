@@ -274,7 +274,7 @@ namespace ForgeForMe
             {
                 if (!equipmentElement.IsEmpty)
                 {
-                    playerEquipment += equipmentPos + " : " + equipmentElement.Item.Name + " " + text + " " + (equipmentElement.ItemValue * 2) + "\n";
+                    playerEquipment += equipmentPos + " : " + equipmentElement.Item.Name + " " + text + " " + (equipmentElement.ItemValue * SubModule.Config.EnhancementCostMultiplier) + "\n";
                 }
                 else
                 {
