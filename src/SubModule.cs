@@ -25,8 +25,8 @@ namespace ForgeForMe
             InformationManager.DisplayMessage(new InformationMessage("Forge For Me OnGameStart"));
             if (game.GameType is Campaign)
             {
-                CampaignGameStarter new_behavior = (CampaignGameStarter)gameStarterObject;
-                new_behavior.AddBehavior(new ForgeForMeBehavior());
+                CampaignGameStarter campaignGameStarter = (CampaignGameStarter)gameStarterObject;
+                campaignGameStarter.AddBehavior(new ForgeForMeBehavior());
             }
         }
 

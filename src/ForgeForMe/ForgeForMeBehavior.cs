@@ -312,25 +312,25 @@ namespace ForgeForMe
             string result = text + "\n";
 
             // sd
-            int math = Compare(newItem.PrimaryWeapon.SwingDamage, oldItem.PrimaryWeapon.SwingDamage);
+            int difference = Compare(newItem.PrimaryWeapon.SwingDamage, oldItem.PrimaryWeapon.SwingDamage);
             text = new TextObject("{=forge_main_menu_enhance_menu_new_stat_sd}Swing Damage");
-            result = result + text + ": " + math + "\n";
+            result = result + text + ": " + difference + "\n";
             // ss
-            math = Compare(newItem.PrimaryWeapon.SwingSpeed, oldItem.PrimaryWeapon.SwingSpeed);
+            difference = Compare(newItem.PrimaryWeapon.SwingSpeed, oldItem.PrimaryWeapon.SwingSpeed);
             text = new TextObject("{=forge_main_menu_enhance_menu_new_stat_ss}Swing Speed");
-            result = result + text + ": " + math + "\n";
+            result = result + text + ": " + difference + "\n";
             // td
-            math = Compare(newItem.PrimaryWeapon.ThrustDamage, oldItem.PrimaryWeapon.ThrustDamage);
+            difference = Compare(newItem.PrimaryWeapon.ThrustDamage, oldItem.PrimaryWeapon.ThrustDamage);
             text = new TextObject("{=forge_main_menu_enhance_menu_new_stat_td}Thrust Damage");
-            result = result + text + ": " + math + "\n";
+            result = result + text + ": " + difference + "\n";
             // ts
-            math = Compare(newItem.PrimaryWeapon.ThrustSpeed, oldItem.PrimaryWeapon.ThrustSpeed);
+            difference = Compare(newItem.PrimaryWeapon.ThrustSpeed, oldItem.PrimaryWeapon.ThrustSpeed);
             text = new TextObject("{=forge_main_menu_enhance_menu_new_stat_ts}Thrust Speed");
-            result = result + text + ": " + math + "\n";
+            result = result + text + ": " + difference + "\n";
             // h
-            math = Compare(newItem.PrimaryWeapon.Handling, oldItem.PrimaryWeapon.Handling);
+            difference = Compare(newItem.PrimaryWeapon.Handling, oldItem.PrimaryWeapon.Handling);
             text = new TextObject("{=forge_main_menu_enhance_menu_new_stat_h}Handing");
-            result = result + text + ": " + math;
+            result = result + text + ": " + difference;
 
             return result;
         }
@@ -368,7 +368,7 @@ namespace ForgeForMe
 
             WeaponDesign design = e.Item.WeaponDesign;
             // slot weapon
-            RemoveDuplciatedEnhancedWeapon(design);
+            RemoveDuplicatedEnhancedWeapon(design);
 
             // origin weapon
             design = ReduceHashedCode(design, "_forge_enhanced");
@@ -390,11 +390,11 @@ namespace ForgeForMe
             crafting.CraftedWeaponName = e.Item.Name.ToString();
             PropertyInfo property = (PropertyInfo)GetInstanceProperty(crafting, "CurrentWeaponDesign");
             property.SetValue(crafting, design);
-            ItemObject tmpItem = CreateItem(crafting, overrideData);
+            ItemObject enhancedItem = CreateItem(crafting, overrideData);
 
-            MBTextManager.SetTextVariable("Player_Equipment_Enhanced", DisplayEnhancedData(e.Item, tmpItem));
+            MBTextManager.SetTextVariable("Player_Equipment_Enhanced", DisplayEnhancedData(e.Item, enhancedItem));
 
-            return tmpItem;
+            return enhancedItem;
 
         }
         private bool IsEnhancedWeapon(WeaponDesign weaponDesign)
@@ -405,7 +405,7 @@ namespace ForgeForMe
             }
             return false;
         }
-        private void RemoveDuplciatedEnhancedWeapon(WeaponDesign weaponDesign)
+        private void RemoveDuplicatedEnhancedWeapon(WeaponDesign weaponDesign)
         {
             if (IsEnhancedWeapon(weaponDesign))
             {
@@ -501,8 +501,8 @@ namespace ForgeForMe
             Equipment equipment = Hero.MainHero.BattleEquipment;
             equipment[slot] = new EquipmentElement(itemObject);
 
-            PropertyInfo property1 = (PropertyInfo)GetInstanceProperty(player, "BattleEquipment");
-            property1.SetValue(player, equipment);
+            PropertyInfo property = (PropertyInfo)GetInstanceProperty(player, "BattleEquipment");
+            property.SetValue(player, equipment);
         }
         private void ProcessingForge(int amount, string weaponStringId)
         {
@@ -521,22 +521,22 @@ namespace ForgeForMe
                 }
             }
         }
-        private void DecideForgeWeaponTier(int prop, string weaponStringId)
+        private void DecideForgeWeaponTier(int probability, string weaponStringId)
         {
             // 각 난이도별 점수에 따른 조건 분기
-            if (prop > 90)
+            if (probability > 90)
             {
                 ForgeMasterWeapon(weaponStringId);
             }
-            else if (prop > 70)
+            else if (probability > 70)
             {
                 ForgeHighWeapon(weaponStringId);
             }
-            else if (prop > 50)
+            else if (probability > 50)
             {
                 ForgeMiddleWeapon(weaponStringId);
             }
-            else if (prop > 0)
+            else if (probability > 0)
             {
                 ForgeBasicWeapon(weaponStringId);
             }
@@ -612,20 +612,20 @@ namespace ForgeForMe
         private OverrideData RaiseItemStat(int upperLimit, int statSumCap)
         {
             Random random = new Random();
-            List<int> c = new List<int>(5);
+            List<int> stats = new List<int>(5);
             bool keepSearching = true;
             while (keepSearching)
             {
                 int sum = 0;
                 for (int i = 0; i < 5; i++)
                 {
-                    c.Add(random.Next(upperLimit));
-                    sum += c[i];
+                    stats.Add(random.Next(upperLimit));
+                    sum += stats[i];
                 }
 
                 if (sum > statSumCap)
                 {
-                    c = new List<int>(5);
+                    stats = new List<int>(5);
                 }
                 else
                 {
@@ -633,8 +633,8 @@ namespace ForgeForMe
 
                 }
             }
-            OverrideData overrideData = new OverrideData(0, c[0], c[1], c[2], c[3]);
-            overrideData.Handling += c[4];
+            OverrideData overrideData = new OverrideData(0, stats[0], stats[1], stats[2], stats[3]);
+            overrideData.Handling += stats[4];
             return overrideData;
         }
 
@@ -670,12 +670,12 @@ namespace ForgeForMe
             }
         }
 
-        private void UnRegisterItem(ItemObject newItem)
+        private void UnRegisterItem(ItemObject item)
         {
-            ItemObject itemInDB = MBObjectManager.Instance.GetObject<ItemObject>(newItem.WeaponDesign.HashedCode);
+            ItemObject itemInDB = MBObjectManager.Instance.GetObject<ItemObject>(item.WeaponDesign.HashedCode);
             if (itemInDB != null)
             {
-                MBObjectManager.Instance.UnregisterObject(newItem);
+                MBObjectManager.Instance.UnregisterObject(item);
             }
         }
 
@@ -757,9 +757,9 @@ namespace ForgeForMe
                 return hasSmithy;
             }
 
-            foreach (Workshop workshops in GetWorkshops(currentSettlement))
+            foreach (Workshop workshop in GetWorkshops(currentSettlement))
             {
-                if (workshops.WorkshopType.StringId == "smithy")
+                if (workshop.WorkshopType.StringId == "smithy")
                 {
                     hasSmithy = true;
                 }
